@@ -58,9 +58,6 @@ namespace Prinetix.WelsaTix
             // Intersection mode loads only assets carrying all three labels, for example
             // "StringTable", "fr" and the platform name together.
             var loadHandle = Addressables.LoadAssetsAsync<T>(labels, null, Addressables.MergeMode.Intersection);
-            // Joined inside the location callback, before the location handle's own completion has
-            // been counted, so the collection cannot yet see every handle as done.
-            loadOperation.Join(loadHandle);
 
             loadHandle.Completed += h =>
             {
@@ -71,6 +68,10 @@ namespace Prinetix.WelsaTix
                     AddTablesToLocalization(h.Result, addTableDelegate, addOverrideTableDelegate);
                 }
             };
+            // Joined after the handler above, so the tables are added before this handle counts as
+            // done, and inside the location callback, before the location handle's own completion
+            // has been counted, so the collection cannot yet see every handle as done.
+            loadOperation.Join(loadHandle);
         }
 
         private static void CheckAddressableAssetLocation<T>(string[] labels,
@@ -78,7 +79,6 @@ namespace Prinetix.WelsaTix
         {
             var locationHandle = Addressables.LoadResourceLocationsAsync(labels, Addressables.MergeMode.Intersection,
                 typeof(T));
-            loadOperation.Join(locationHandle);
 
             locationHandle.Completed += h =>
             {
@@ -96,6 +96,9 @@ namespace Prinetix.WelsaTix
                     Debug.Log($"[Localization] Asset location not found for ({labelsString}).");
                 }
             };
+            // Joined after the handler above, so the table load it starts is joined before this
+            // lookup counts as done.
+            loadOperation.Join(locationHandle);
         }
 
         private static void AddTablesToLocalization<T>(IList<T> tables, Action<T> addTableDelegate,

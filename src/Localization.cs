@@ -116,6 +116,17 @@ namespace Prinetix.WelsaTix
             return string.Format(GetString(key), formatArg);
         }
 
+        /// <summary>
+        /// A blank key, one with no entry, or a value that is not a T gives null, since an asset has
+        /// no key to show.
+        /// </summary>
+        public static T GetAsset<T>(string key) where T : UnityEngine.Object
+        {
+            return ValidateKey(key) && assetLookup.TryGetValue(key, out UnityEngine.Object asset)
+                ? asset as T
+                : null;
+        }
+
         public static string GetString(string key)
         {
             // An empty or whitespace key, or one that is not found, is returned unchanged, so a

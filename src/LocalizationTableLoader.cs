@@ -1,5 +1,4 @@
 using System;
-using Prinetix.Utility;
 using UnityEngine;
 
 namespace Prinetix.WelsaTix
