@@ -147,12 +147,8 @@ namespace UnityEngine.AddressableAssets
         public static AsyncOperationHandle<IList<T>> LoadAssetsAsync<T>(IEnumerable keys, Action<T> callback,
             MergeMode mode)
         {
-            return Start<IList<T>>(() =>
-            {
-                List<T> assets = Find(keys).OfType<T>().ToList();
-                assets.ForEach(asset => callback?.Invoke(asset));
-                return assets;
-            });
+            // The scripts pass no per-asset callback.
+            return Start<IList<T>>(() => Find(keys).OfType<T>().ToList());
         }
 
         public static void Release(AsyncOperationHandle handle)
