@@ -62,8 +62,8 @@ namespace Prinetix.WelsaTix
                 return;
 
             string localizedString = Localization.GetString(Key);
-            // With args set, a missing key is used as the format string itself.
-            if (args != null)
+            // With args given, a missing key is used as the format string itself.
+            if (args != null && args.Length > 0)
             {
                 localizedString = string.Format(localizedString, args);
             }

@@ -118,6 +118,9 @@ namespace Prinetix.WelsaTix.Tests
 
             LocalizationTableLoader.CurrentLanguage = "en";
             Assert.Equal("Hello, Bob!", label.text);
+
+            scene.Greeting.Localize("greeting");
+            Assert.Equal("Hello, {0}!", label.text);
         }
 
         [Fact]
