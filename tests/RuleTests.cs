@@ -6,7 +6,7 @@ using Xunit;
 namespace Prinetix.WelsaTix.Tests
 {
     /// <summary>
-    /// The rules and branches the jobs rest on.
+    /// The rules and branches the features rest on.
     /// </summary>
     public class RuleTests : SceneTest
     {

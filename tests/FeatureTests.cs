@@ -7,9 +7,9 @@ using Xunit;
 namespace Prinetix.WelsaTix.Tests
 {
     /// <summary>
-    /// One test for each job, on the example's scene.
+    /// One test for each feature, on the example's scene.
     /// </summary>
-    public class JobTests : SceneTest
+    public class FeatureTests : SceneTest
     {
         [Fact]
         public void StartUpLanguageComesFromTheDevice()
