@@ -75,7 +75,7 @@ namespace Prinetix.WelsaTix
         }
 
         private static void CheckAddressableAssetLocation<T>(string[] labels,
-            AsyncOperationCollection loadOperation, Action OnLocationValid)
+            AsyncOperationCollection loadOperation, Action onLocationValid)
         {
             var locationHandle = Addressables.LoadResourceLocationsAsync(labels, Addressables.MergeMode.Intersection,
                 typeof(T));
@@ -88,7 +88,7 @@ namespace Prinetix.WelsaTix
 
                 if (resourceExists)
                 {
-                    OnLocationValid?.Invoke();
+                    onLocationValid?.Invoke();
                 }
                 else
                 {
